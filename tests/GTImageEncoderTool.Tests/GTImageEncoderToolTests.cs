@@ -59,6 +59,11 @@ namespace GTImageEncoderTool.Tests
             Assert.Equal(Path.Combine(dir, "pict_1.gtnb"), secondPath);
             Assert.Equal(data, File.ReadAllBytes(gtnbPath));
             Assert.Equal(data, File.ReadAllBytes(secondPath));
+
+            Directory.CreateDirectory(Path.Combine(dir, "pict_2.gtnb"));
+            string failedPath;
+            Assert.Equal(CommonDefine.eErrType.SystemErr, new ImageEncoder().Encoder(bmpPath, out failedPath));
+            Assert.Equal(string.Empty, failedPath);
         }
 
         [Fact]

@@ -29,46 +29,48 @@ namespace GTImageEncoderTool
         /// <param name="gtnbPath">エンコード後のファイルパス</param>
         public CommonDefine.eErrType Encoder(string imgPath, out string gtnbPath)
         {
-            Bitmap loadImg = new Bitmap(imgPath);
-            Rectangle rect = new Rectangle(0, 0, loadImg.Width, loadImg.Height);
-            System.Drawing.Imaging.BitmapData bmp = loadImg.LockBits(rect,
-                System.Drawing.Imaging.ImageLockMode.ReadOnly,
-                System.Drawing.Imaging.PixelFormat.Format24bppRgb);
-
-            // byte配列に変換
-            byte[] imgBuffer = new byte[loadImg.Width * 3 * loadImg.Height];
-            System.Runtime.InteropServices.Marshal.Copy(bmp.Scan0, imgBuffer, 0,
-                imgBuffer.Length);
-
-            // gtnbデータ作成.
-            byte[] tmpBuffer = new byte[loadImg.Width * 2 * loadImg.Height];
-            int i = 0;
-            int j = 0;
-
-            // エンコード作成
-            i = 0;
-            j = 0;
-            for (; i + 2 < imgBuffer.Length && j + 1 < tmpBuffer.Length; i += 3, j += 2)
+            using (Bitmap loadImg = new Bitmap(imgPath))
             {
-                byte b, g, r;
-                b = imgBuffer[i];
-                g = imgBuffer[i + 1];
-                r = imgBuffer[i + 2];
+                Rectangle rect = new Rectangle(0, 0, loadImg.Width, loadImg.Height);
+                System.Drawing.Imaging.BitmapData bmp = loadImg.LockBits(rect,
+                    System.Drawing.Imaging.ImageLockMode.ReadOnly,
+                    System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
-                tmpBuffer[j] = (byte)(r >> R_SHIFT);
-                tmpBuffer[j + 1] = (byte)((g & MUSK) | (b >> R_SHIFT));
+                // byte配列に変換
+                byte[] imgBuffer = new byte[loadImg.Width * 3 * loadImg.Height];
+                System.Runtime.InteropServices.Marshal.Copy(bmp.Scan0, imgBuffer, 0,
+                    imgBuffer.Length);
+
+                // gtnbデータ作成.
+                byte[] tmpBuffer = new byte[loadImg.Width * 2 * loadImg.Height];
+                int i = 0;
+                int j = 0;
+
+                // エンコード作成
+                i = 0;
+                j = 0;
+                for (; i + 2 < imgBuffer.Length && j + 1 < tmpBuffer.Length; i += 3, j += 2)
+                {
+                    byte b, g, r;
+                    b = imgBuffer[i];
+                    g = imgBuffer[i + 1];
+                    r = imgBuffer[i + 2];
+
+                    tmpBuffer[j] = (byte)(r >> R_SHIFT);
+                    tmpBuffer[j + 1] = (byte)((g & MUSK) | (b >> R_SHIFT));
+                }
+
+                loadImg.UnlockBits(bmp);
+
+                //ファイル書き込み.
+                gtnbPath = WriteFile(imgPath, tmpBuffer);
+                if (string.IsNullOrEmpty(gtnbPath))
+                {
+                    return CommonDefine.eErrType.SystemErr;
+                }
+
+                return CommonDefine.eErrType.NoErr;
             }
-
-            loadImg.UnlockBits(bmp);
-
-            //ファイル書き込み.
-            gtnbPath = WriteFile(imgPath, tmpBuffer);
-            if (string.IsNullOrEmpty(gtnbPath))
-            {
-                return CommonDefine.eErrType.SystemErr;
-            }
-
-            return CommonDefine.eErrType.NoErr;
         }
 
 
@@ -84,9 +86,10 @@ namespace GTImageEncoderTool
         private string WriteFile(string imgPath, byte[] tmpBuff)
         {
             string sfilePath = GetNewImgFileName(imgPath);
-            FileStream sw = new FileStream(sfilePath, FileMode.Create, FileAccess.Write);
+            FileStream sw = null;
             try
             {
+                sw = new FileStream(sfilePath, FileMode.Create, FileAccess.Write);
                 sw.Write(tmpBuff, 0, tmpBuff.Length);
             }
             #region catch 例外処理

@@ -67,6 +67,30 @@ namespace GTImageEncoderTool.Tests
         }
 
         [Fact]
+        public void ShownPictureIsReleasedWhenReplacedOrHidden()
+        {
+            string bmpPath = SaveImage("pict.bmp", 320, 240, PixelFormat.Format24bppRgb, ImageFormat.Bmp, Color.Red, Color.Red);
+            using (MainForm form = new MainForm())
+            {
+                form.Show();
+                MethodInfo show = typeof(MainForm).GetMethod("SetShowData", BindingFlags.Instance | BindingFlags.NonPublic);
+                MethodInfo hide = typeof(MainForm).GetMethod("HideAllData", BindingFlags.Instance | BindingFlags.NonPublic);
+                PictureBox preview = Field<PictureBox>(form, "pictPreview");
+
+                show.Invoke(form, new object[] { bmpPath });
+                Image first = preview.Image;
+                show.Invoke(form, new object[] { bmpPath });
+                Image second = preview.Image;
+
+                Assert.Equal(320, second.Width);
+                Assert.Throws<ArgumentException>(() => first.Width);
+                hide.Invoke(form, null);
+                Assert.Null(preview.Image);
+                Assert.Throws<ArgumentException>(() => second.Width);
+            }
+        }
+
+        [Fact]
         public void CheckErrorsTellsEachFault()
         {
             using (MainForm form = new MainForm())

@@ -98,6 +98,10 @@ namespace GTImageEncoderTool
         /// </summary>
         private void HideAllData()
         {
+            if (pictPreview.Image != null)
+            {
+                pictPreview.Image.Dispose();
+            }
             pictPreview.Image = null;
             this.lblImgName.Text = string.Empty;
             this.lblSizeHeight.Text = string.Empty;
@@ -119,6 +123,10 @@ namespace GTImageEncoderTool
             this.lblImgName.Text = Path.GetFileName(imagePath);
             this.lblSizeHeight.Text = nHeight.ToString();
             this.lblSizeWidth.Text = nWidth.ToString();
+            if (this.pictPreview.Image != null)
+            {
+                this.pictPreview.Image.Dispose();
+            }
             this.pictPreview.Image = new Bitmap(imagePath);
         }
 
@@ -285,6 +293,7 @@ namespace GTImageEncoderTool
                 width = img.Width;
                 height = img.Height;
                 bRet = true;
+                img.Dispose();
             }
             catch
             { }

@@ -1,14 +1,13 @@
 using System.Drawing;
 using System.IO;
-using System.Text;
 
 namespace GTImageEncoderTool
 {
     internal class ImageEncoder
     {
-        private const byte A_VALUE = (byte)0;
-        private const byte MUSK = 0xF0;
-        private const int R_SHIFT = 4;
+        private const byte A_VALUE = 0;
+        private const byte MASK = 0xF0;
+        private const int BIT_SHIFT = 4;
 
         //--------------------------------------------------------- Constructors & Finalizers(コンストラクタ／ファイナライザ)
         
@@ -47,8 +46,6 @@ namespace GTImageEncoderTool
                 int j = 0;
 
                 // エンコード作成
-                i = 0;
-                j = 0;
                 for (; i + 2 < imgBuffer.Length && j + 1 < tmpBuffer.Length; i += 3, j += 2)
                 {
                     byte b, g, r;
@@ -56,8 +53,8 @@ namespace GTImageEncoderTool
                     g = imgBuffer[i + 1];
                     r = imgBuffer[i + 2];
 
-                    tmpBuffer[j] = (byte)(r >> R_SHIFT);
-                    tmpBuffer[j + 1] = (byte)((g & MUSK) | (b >> R_SHIFT));
+                    tmpBuffer[j] = (byte)(r >> BIT_SHIFT);
+                    tmpBuffer[j + 1] = (byte)((g & MASK) | (b >> BIT_SHIFT));
                 }
 
                 loadImg.UnlockBits(bmp);

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
-using System.Text;
 using System.Windows.Forms;
 
 namespace GTImageEncoderTool
@@ -53,7 +52,6 @@ namespace GTImageEncoderTool
             errType = CheckErrors(imagePath);
             if(errType == CommonDefine.eErrType.NoErr)
             {
-                imgEncoder = new ImageEncoder();
                 errType = imgEncoder.Encoder(imagePath, out gtnbPath);
             }
 
@@ -168,8 +166,6 @@ namespace GTImageEncoderTool
         /// <returns>エラー状態：共通定義参照</returns>
         private CommonDefine.eErrType CheckErrors(string path)
         {
-            CommonDefine.eErrType err = CommonDefine.eErrType.NoErr;
-            
             if (!File.Exists(path))
             {
                 return CommonDefine.eErrType.NoFileErr;
@@ -191,7 +187,7 @@ namespace GTImageEncoderTool
             }
 
 
-            return err;
+            return CommonDefine.eErrType.NoErr;
         }
 
         /// <summary>
@@ -285,8 +281,8 @@ namespace GTImageEncoderTool
         {
             bool bRet = false;
             Image img = null;
-            width = 320;
-            height = 240 ;
+            width = CommonDefine.IMG_WIDTH;
+            height = CommonDefine.IMG_HEIGHT;
             try
             {
                 img = Image.FromFile(path);

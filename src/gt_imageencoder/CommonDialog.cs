@@ -3,8 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
-using GTImageEncoderTool;
-
 namespace GTImageEncoderTool
 {
     /// <summary>
@@ -55,7 +53,7 @@ namespace GTImageEncoderTool
                     this.lblError.Text = ERR_IMG_SIZE;
                     break;
                 case CommonDefine.eErrType.BitSizeErr:
-                    this.lblError.Text = ERR_NOT_BITMAP_FILE;
+                    this.lblError.Text = ERR_BIT_SIZE;
                     break;
                 case CommonDefine.eErrType.NotBitmapErr:
                     this.lblError.Text = ERR_NOT_BITMAP_FILE;
